@@ -1,10 +1,15 @@
+using System;
+
 namespace LansaNia.Core.Constants
 {
     public class RestConstants
     {
         public const string LOGIN_TOKEN = "Token";
 
-        public const string BASE_URL_ENVIRONMENT = "https://admin.tips-api.example/api/";
+        /// <summary>
+        /// The API's base URL; the LANSANIA_API_URL environment setting points it elsewhere.
+        /// </summary>
+        public static string BASE_URL_ENVIRONMENT => Environment.GetEnvironmentVariable("LANSANIA_API_URL") ?? "https://admin.tips-api.example/api/";
 
         public const string REQUEST_SUCCESSFUL = "Request successful.";
 

@@ -1,4 +1,3 @@
-using Android.Graphics.Drawables;
 using Android.Net;
 using Android.Widget;
 using MvvmCross.Platforms.Android.Binding.Target;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
+using LansaNia.Core.Constants;
 using LansaNia.Core.Models.Base;
 using LansaNia.Core.Models.Combos;
 using LansaNia.Core.Models.Events;
@@ -25,7 +26,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                const string baseUrl = "https://admin.sportsfeed.example/api/";
+                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
                 var endPoint = $"{baseUrl}/v2/event?sportId={sportId}&date={date.ToString("yyyy-MM-dd")}";
                 var response = await _restClient.MakeApiCall<List<EventList>>(endPoint, HttpMethod.Get);
                 foreach (var eventList in response.Result)
@@ -44,7 +45,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                const string baseUrl = "https://admin.sportsfeed.example/api/";
+                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
                 var endPoint =
                     $"{baseUrl}/combo?date={date?.ToLocalTime().ToString("yyyy-MM-dd")}&comboType={comboType}";
                 return await _restClient.MakeApiCall<List<ComboList>>(endPoint, HttpMethod.Get);
@@ -59,7 +60,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var endPoint = $"{"https://admin.sportsfeed.example/api/"}/competition";
+                var endPoint = $"{RestConstants.BASE_URL_ENVIRONMENT}/competition";
                 return await _restClient.MakeApiCall<List<LeagueList>>(endPoint, HttpMethod.Get);
             }
             catch (Exception exc)
@@ -72,7 +73,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var endPoint = $"{"https://admin.sportsfeed.example/api/"}/v2/event/analytic";
+                var endPoint = $"{RestConstants.BASE_URL_ENVIRONMENT}/v2/event/analytic";
                 return await _restClient.MakeApiCall<List<EventAnalytic>>(endPoint, HttpMethod.Get);
             }
             catch (Exception exc)
@@ -85,7 +86,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                const string baseUrl = "https://admin.sportsfeed.example/api/";
+                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
                 var endPoint = $"{baseUrl}/v2/event/get/{competitionId}";
                 return await _restClient.MakeApiCall<List<LeagueEvents>>(endPoint, HttpMethod.Get);
             }
@@ -99,7 +100,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var endPoint = $"{"https://admin.sportsfeed.example/api/"}/v2/event/{eventId}";
+                var endPoint = $"{RestConstants.BASE_URL_ENVIRONMENT}/v2/event/{eventId}";
                 return await _restClient.MakeApiCall<EventItemModel>(endPoint, HttpMethod.Get);
             }
             catch (Exception exc)
@@ -112,7 +113,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                const string baseUrl = "https://admin.sportsfeed.example/api/";
+                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
                 var endPoint = $"{baseUrl}/news?page={pageNumber}";
                 return await _restClient.MakeApiCall<PagedResult<NewsListResponse>>(endPoint, HttpMethod.Get);
             }

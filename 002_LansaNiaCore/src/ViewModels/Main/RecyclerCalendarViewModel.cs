@@ -5,7 +5,6 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using LansaNia.Core.Models.Events;
-using LansaNia.Core.Models.RequestServices;
 using LansaNia.Core.Services.Interfaces;
 using LansaNia.Core.ViewModels.Matches;
 using Xamarin.Essentials;

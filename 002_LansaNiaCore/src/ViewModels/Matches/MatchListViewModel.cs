@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using LansaNia.Core.Extensions;
 using LansaNia.Core.Models.Events;
 using LansaNia.Core.Services.Interfaces;
 using LansaNia.Core.ViewModels.Base;

@@ -16,7 +16,7 @@ namespace LansaNia.Droid.Controls.Adapters
         /// base binding, so the inner list already has one when its items are bound. A new manager
         /// is created on every bind, including for recycled rows.
         /// </summary>
-        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
         {
             MvxRecyclerView nestedRecyclerView = holder.ItemView.FindViewById<MvxRecyclerView>(Resource.Id.nestedRecyclerView);
 

@@ -13,7 +13,7 @@ using Xamarin.Essentials;
 
 namespace LansaNia.Droid.Fragments.Combos
 {
-    [MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.main_content, true)]
+    [MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register("LansaNia.Droid.Fragments.Combos.ComboListItemFragment")]
     public class ComboListItemFragment : BaseFragment<ComboListItemViewModel>
     {

@@ -15,7 +15,7 @@ using Xamarin.Essentials;
 namespace LansaNia.Droid.Fragments.Leagues
 {
     [Register("LansaNia.Droid.Fragments.Leagues.LeagueListFragment")]
-    [MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.main_content, true)]
+    [MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.content_frame, true)]
     public class LeagueListFragment : BaseFragment<LeagueListViewModel>
     {
         MvxAdvancedExpandableRecyclerView mvxRecyclerView;

@@ -23,7 +23,6 @@ using LansaNia.Droid.Activities;
 using MvvmCross.AdvancedRecyclerView.ViewHolders;
 using MvvmCross.AdvancedRecyclerView.Data.EventArguments;
 using Calendar = Android.Widget.CalendarView;
-using LansaNia.Droid.Adapters;
 using System.Linq.Expressions;
 using Android.Gms.Ads;
 

@@ -6,7 +6,6 @@ using Android.Gms.Ads;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

@@ -22,7 +22,6 @@ using MikePhil.Charting.Util;
 using Android.Widget;
 using MvvmCross.ViewModels;
 using MvvmCross.Base;
-using Java.Util;
 using Android.Gms.Ads;
 using Microsoft.AppCenter.Analytics;
 
