@@ -300,6 +300,9 @@ namespace Device
                         text.AppendLine($"{indent}  [{holder.AdapterPosition}]{(group ? " ==" : "")} {string.Join(" | ", Texts(holder.ItemView))}");
                     }
                     return;
+                case LinearLayout line when line.GetType() == typeof(LinearLayout) && line.Orientation == Orientation.Horizontal:
+                    text.AppendLine(indent + name + string.Join(" | ", Texts(line)));
+                    return;
                 case CalendarView calendar:
                     text.AppendLine($"{indent}{name}calendar {calendar.Date:yyyy-MM-dd}");
                     return;

@@ -102,6 +102,7 @@ namespace Plugin.InAppBilling
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string obfuscatedAccountId = null)
         {
             var error = Products.Any(p => p.ProductId == productId) ? PurchaseError.BillingUnavailable : PurchaseError.ItemUnavailable;
+            Xamarin.Essentials.Platform.Report($"billing: purchase of {productId} refused ({error})");
             return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(error));
         }
 
