@@ -154,11 +154,11 @@ namespace Device
                     Crashes.Add(e.ToString());
                     Record("app crashed: " + e.GetBaseException().Message);
                 }
-                if (SportsApi.InFlight > 0)
+                if (SportsApi.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0)
                 {
                     quiet.Restart();
                 }
-                if (quiet.ElapsedMilliseconds > 400)
+                if (quiet.ElapsedMilliseconds > 600)
                 {
                     return;
                 }
