@@ -79,11 +79,13 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
                 {
                     observable.CollectionChanged += OnCollectionChanged;
                 }
-                NotifyDataSetChanged();
+                OnItemsSourceChanged();
             }
         }
 
-        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => NotifyDataSetChanged();
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => OnItemsSourceChanged();
+
+        protected virtual void OnItemsSourceChanged() => NotifyDataSetChanged();
 
         public override int ItemCount => _itemsSource?.Cast<object>().Count() ?? 0;
 
@@ -259,12 +261,15 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters
     /// <summary>
     /// Rows of groups, each followed by its children while expanded; a group row's tap toggles it.
     /// </summary>
-    public class MvxExpandableItemAdapter : AndroidX.RecyclerView.Widget.RecyclerView.Adapter
+    public class MvxExpandableItemAdapter : MvxRecyclerAdapter
     {
         private const int GroupViewType = -1;
         private readonly Dictionary<long, bool> _expanded = new Dictionary<long, bool>();
         private readonly List<(MvxGroupedData Group, int Index, object Child)> _rows = new List<(MvxGroupedData, int, object)>();
-        private IEnumerable _itemsSource;
+
+        public MvxExpandableItemAdapter() : base(new MvxAndroidBindingContext())
+        {
+        }
 
         public event Action<MvxExpandableItemAdapterBoundedArgs> ChildItemBound;
 
@@ -276,31 +281,11 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters
 
         public ICommand ChildItemClick { get; set; }
 
-        public IEnumerable ItemsSource
-        {
-            get => _itemsSource;
-            set
-            {
-                if (_itemsSource is INotifyCollectionChanged old)
-                {
-                    old.CollectionChanged -= OnCollectionChanged;
-                }
-                _itemsSource = value;
-                if (value is INotifyCollectionChanged observable)
-                {
-                    observable.CollectionChanged += OnCollectionChanged;
-                }
-                Rebuild();
-            }
-        }
-
-        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
-
-        private void Rebuild()
+        protected override void OnItemsSourceChanged()
         {
             _rows.Clear();
             var index = 0;
-            foreach (var group in (_itemsSource?.Cast<object>() ?? Enumerable.Empty<object>()).Select(DataConverter.ConvertToMvxGroupedData))
+            foreach (var group in (ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>()).Select(DataConverter.ConvertToMvxGroupedData))
             {
                 _rows.Add((group, index, null));
                 if (IsExpanded(group))
@@ -324,7 +309,7 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters
                     : ExpandController.CanExpandGroup(details) && ExpandController.OnHookGroupExpand(args))
             {
                 _expanded[group.UniqueId] = !expanded;
-                Rebuild();
+                OnItemsSourceChanged();
             }
         }
 
