@@ -273,6 +273,10 @@ namespace Device
             }
             var id = view.Describe();
             var name = id == view.GetType().Name ? "" : id + ": ";
+            if (view is SwipeRefreshLayout { Refreshing: true })
+            {
+                text.AppendLine(indent + name + "refreshing");
+            }
             switch (view)
             {
                 case Toolbar toolbar:

@@ -41,9 +41,11 @@ namespace LansaNia.Tests
             var yesterday = phone.Do("tab tab_layout 2");
             Assert.Contains("== image https://img.test/laliga.png | LaLiga", yesterday);
             Assert.Contains("FT | Sevilla | Real Madrid | 0 | 1 | 1 | 3.10 (red) | image drawable/outline_remove_24", yesterday);
+            Assert.Contains("[1] No events", phone.Do("tab tab_layout 1"));
             Assert.Contains("emptyText: No matches", phone.Do("tab tab_layout 4"));
             var refreshed = phone.Do("refresh");
             Assert.Contains("emptyText: No matches", refreshed);
+            Assert.DoesNotContain("refreshing", refreshed);
             Assert.Empty(phone.Crashes);
         }
 
@@ -73,6 +75,9 @@ namespace LansaNia.Tests
             Assert.Contains("Last 5 Matches", statistics);
             Assert.Contains("Real Madrid | [W (green), W (green), D (orange), W (green), L (red)] | 66.67%", statistics);
             Assert.Contains("1st | Real Madrid | 13 | 10 | 2 | 1 | 30 | 10 | 20 | 32", statistics);
+            Assert.DoesNotContain("interstitial", predictions);
+            phone.Do("back");
+            Assert.Contains("phone: ad request: interstitial <admob-interstitial-unit-id> (no fill)", phone.Do("row fragment_list 1"));
         }
 
         [Fact]
@@ -169,7 +174,9 @@ namespace LansaNia.Tests
             phone.Start();
             Assert.Contains("recyclerView: list of 5", phone.Do("tap News"));
             Assert.Contains("[5] image drawable/No_Image | News six", phone.Do("scroll"));
-            Assert.Contains("recyclerView: list of 5", phone.Do("refresh"));
+            var refreshed = phone.Do("refresh");
+            Assert.Contains("recyclerView: list of 5", refreshed);
+            Assert.DoesNotContain("refreshing", refreshed);
             var details = phone.Do("row recyclerView 0");
             Assert.Contains("image https://img.test/n1.jpg", details);
             Assert.Contains("First.", details);
