@@ -266,8 +266,6 @@ namespace Android.App
 
         public View CurrentFocus => null;
 
-        public bool IsFinishing { get; private set; }
-
         public virtual void SetContentView(int layoutResId)
         {
             SetContentView(LayoutInflater.Inflate(layoutResId, _content, false));
@@ -313,7 +311,6 @@ namespace Android.App
 
         public void Finish()
         {
-            IsFinishing = true;
             OnPause();
             OnStop();
             OnDestroy();

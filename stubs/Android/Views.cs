@@ -295,8 +295,6 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        public LayoutInflater CloneInContext(Context context) => new LayoutInflater(context) { Factory2 = Factory2 };
-
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)

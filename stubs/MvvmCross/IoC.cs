@@ -22,7 +22,6 @@ namespace MvvmCross.IoC
         void RegisterType(Type from, Func<object> constructor, bool singleton);
         T Resolve<T>() where T : class;
         object Resolve(Type type);
-        bool CanResolve(Type type);
         object IoCConstruct(Type type);
     }
 
@@ -77,14 +76,6 @@ namespace MvvmCross.IoC
                 throw new InvalidOperationException($"Nothing is registered for {type.FullName}");
             }
             return IoCConstruct(type);
-        }
-
-        public bool CanResolve(Type type)
-        {
-            lock (_resolvers)
-            {
-                return _resolvers.ContainsKey(type) || !(type.IsInterface || type.IsAbstract);
-            }
         }
 
         /// <summary>

@@ -108,14 +108,11 @@ namespace MvvmCross.ViewModels
         {
             ViewModelType = viewModelType;
             ParameterValues = parameterBundle?.Data ?? new Dictionary<string, string>();
-            PresentationValues = presentationBundle?.Data;
         }
 
         public Type ViewModelType { get; }
 
         public IDictionary<string, string> ParameterValues { get; }
-
-        public IDictionary<string, string> PresentationValues { get; }
 
         /// <summary>
         /// Set when navigation already made the view model, so the view shows that instance.
