@@ -65,11 +65,6 @@ namespace MvvmCross.Platforms.Android.Presenters
             _viewAssemblies = viewAssemblies.ToArray();
         }
 
-        /// <summary>
-        /// The activity the phone is starting with no view model yet; the app start gives it one.
-        /// </summary>
-        internal static MvxAppCompatActivity Launching { get; set; }
-
         public void Show(MvxViewModelRequest request)
         {
             var viewModel = MvxViewModelLoader.Load(request);
@@ -77,9 +72,11 @@ namespace MvvmCross.Platforms.Android.Presenters
                 .First(t => !t.IsAbstract && t.GetCustomAttribute<MvxBasePresentationAttribute>() != null && ViewModelTypeOf(t) == request.ViewModelType);
             if (typeof(Activity).IsAssignableFrom(viewType))
             {
-                if (Launching != null && viewType.IsInstanceOfType(Launching))
+                // A single-top activity already on top takes the new view model, as Android hands it the intent.
+                if (ActivityThread.Top is MvxAppCompatActivity top && viewType.IsInstanceOfType(top)
+                    && viewType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode == global::Android.Content.PM.LaunchMode.SingleTop)
                 {
-                    Launching.ViewModel = viewModel;
+                    top.ViewModel = viewModel;
                 }
                 else
                 {
@@ -242,21 +239,13 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
         }
 
         /// <summary>
-        /// Started by the phone with no view model, the activity runs the app start, which gives it one.
+        /// Started by the phone with no view model, the activity runs the app start, whose navigation gives it one.
         /// </summary>
         protected override void OnCreate(Bundle savedInstanceState)
         {
             if (ViewModel == null)
             {
-                MvxAndroidViewPresenter.Launching = this;
-                try
-                {
-                    Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync().GetAwaiter().GetResult();
-                }
-                finally
-                {
-                    MvxAndroidViewPresenter.Launching = null;
-                }
+                Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync().GetAwaiter().GetResult();
             }
             base.OnCreate(savedInstanceState);
         }
