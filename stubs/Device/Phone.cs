@@ -173,14 +173,7 @@ namespace Device
                 yield break;
             }
             yield return view;
-            var children = view switch
-            {
-                DrawerLayout drawer => drawer.IsDrawerOpen(0) ? drawer.Children : drawer.Children.Where(c => c != drawer.Drawer),
-                ViewPager pager => new[] { pager.CurrentView },
-                ViewGroup group => group.Children,
-                _ => Enumerable.Empty<View>()
-            };
-            foreach (var child in children.Where(c => c != null).ToList())
+            foreach (var child in OnScreen(view))
             {
                 foreach (var descendant in Visible(child))
                 {
@@ -188,6 +181,17 @@ namespace Device
                 }
             }
         }
+
+        /// <summary>
+        /// The children a user sees: a closed drawer hides its drawer, a pager shows its current page.
+        /// </summary>
+        private static List<View> OnScreen(View view) => (view switch
+        {
+            DrawerLayout drawer => drawer.IsDrawerOpen(0) ? drawer.Children : drawer.Children.Where(c => c != drawer.Drawer),
+            ViewPager pager => new[] { pager.CurrentView },
+            ViewGroup group => group.Children,
+            _ => Enumerable.Empty<View>()
+        }).Where(c => c != null).ToList();
 
         private View Find(string idName) =>
             Visible().FirstOrDefault(v => v.Describe() == idName) ?? throw new ArgumentException("No view " + idName + " on the screen");
@@ -323,13 +327,11 @@ namespace Device
                     text.AppendLine($"{indent}{name}progress {progress.Progress}%");
                     return;
             }
-            var children = view is DrawerLayout drawer && !drawer.IsDrawerOpen(0) ? drawer.Children.Where(c => c != drawer.Drawer)
-                : view is ViewPager pager ? new[] { pager.CurrentView } : (view as ViewGroup)?.Children ?? Enumerable.Empty<View>();
-            if (view is DrawerLayout openDrawer && openDrawer.IsDrawerOpen(0))
+            if (view is DrawerLayout drawer && drawer.IsDrawerOpen(0))
             {
                 text.AppendLine(indent + "(drawer open)");
             }
-            foreach (var child in children.ToList())
+            foreach (var child in OnScreen(view))
             {
                 Render(child, text, indent);
             }

@@ -192,8 +192,6 @@ namespace MvvmCross.AdvancedRecyclerView.Data.EventArguments
     public class MvxExpandableItemAdapterBoundedArgs
     {
         public MvxAdvancedRecyclerViewHolder ViewHolder { get; set; }
-
-        public object DataContext { get; set; }
     }
 }
 
@@ -339,7 +337,7 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters
                 return;
             }
             holder.ItemView.Click += (sender, e) => ChildItemClick?.Execute(row.Child);
-            ChildItemBound?.Invoke(new MvxExpandableItemAdapterBoundedArgs { ViewHolder = viewHolder, DataContext = row.Child });
+            ChildItemBound?.Invoke(new MvxExpandableItemAdapterBoundedArgs { ViewHolder = viewHolder });
         }
     }
 }

@@ -239,8 +239,6 @@ namespace MvvmCross.ViewModels
         public bool IsNotCompleted => !Task.IsCompleted;
 
         public bool IsFaulted => Task.IsFaulted;
-
-        public Exception Exception => Task.Exception?.GetBaseException();
     }
 
     public interface IMvxApplication
