@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Device;
 using Plugin.InAppBilling;
@@ -92,6 +93,18 @@ namespace LansaNia.Tests
             Assert.Contains("x axis: ", stats);
             Assert.Contains("marker: 100.00%", phone.Do("bar 0 1"));
             Assert.Contains("marker: 50.00%", phone.Do("bar 1 0"));
+        }
+
+        [Fact]
+        public void Stats_WithNoFinishedMatch_ShowsTheEmptyChartWithoutACrash()
+        {
+            var noEvents = Path.GetTempFileName();
+            File.WriteAllText(noEvents, "{}");
+            using var phone = new Phone(noEvents);
+            phone.Start();
+            Assert.Contains("barChart1:\n  WON #FF008000:\n  LOST #FFFF0000:\n", phone.Do("tap Stats"));
+            Assert.Contains("emptyText: No matches", phone.Do("tap Matches"));
+            Assert.Empty(phone.Crashes);
         }
 
         [Fact]

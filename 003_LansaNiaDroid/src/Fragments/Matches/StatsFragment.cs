@@ -132,11 +132,11 @@ namespace LansaNia.Droid.Fragments.Matches
             xAxis.Granularity = 1f;
 
             // Bars are placed at their day-of-year, so the axis starts at the first entry's day;
-            // an empty result gives 0 here, but Last() on the next line throws on an empty list.
+            // an empty result gives 0 here, as it does for the last day on the next line.
             xAxis.AxisMinimum = correctResult.Select(x => x.X).FirstOrDefault();
             // The extra 1 leaves room for the last grouped pair, since grouping spreads each pair
             // across one whole x unit.
-            xAxis.AxisMaximum = correctResult.Select(x => x.X).Last() + 1;
+            xAxis.AxisMaximum = correctResult.Select(x => x.X).LastOrDefault() + 1;
             xAxis.SetDrawGridLines(false);
             xAxis.SetDrawAxisLine(true);
             xAxis.SetCenterAxisLabels(true);
