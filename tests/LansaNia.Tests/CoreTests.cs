@@ -203,7 +203,9 @@ namespace LansaNia.Tests
             await news.FetchNewsTask.TaskCompleted;
             Assert.Equal("News six", news.News.Last().Title);
             news.RefreshNewsCommand.Execute(null);
+            news.FetchNewsCommand.Execute(null);
             await news.LoadNewsTask.TaskCompleted;
+            await news.FetchNewsTask.TaskCompleted;
             Assert.Equal(5, news.News.Count);
 
             await news.ItemClickCommand.ExecuteAsync(news.News[0]);
@@ -246,7 +248,7 @@ namespace LansaNia.Tests
         }
 
         [Fact]
-        public async Task ServerDown_DayListStaysEmptyAndNewsKeepsTheFailure()
+        public async Task ServerDown_DayListAndNewsStayEmptyWithoutAFault()
         {
             using var app = new CoreApp(serverUp: false);
             var day = Load<RecyclerViewModel>("date", DateTime.Now.ToString());
@@ -255,7 +257,8 @@ namespace LansaNia.Tests
 
             var news = Load<NewsViewModel>();
             await news.LoadNewsTask.TaskCompleted;
-            Assert.True(news.LoadNewsTask.IsFaulted);
+            Assert.False(news.LoadNewsTask.IsFaulted);
+            Assert.Empty(news.News);
             Assert.Contains(MvxLog.Errors, e => e.StartsWith("Api Call failed:"));
         }
 

@@ -38,7 +38,7 @@ namespace LansaNia.Core.Models.Events
         {
             get
             {
-                return IsCorrect == -1 ? Date.Value.ToLocalTime().ToString("HH:mm").ToUpper() : HomeGoals + ":" + AwayGoals;
+                return IsCorrect == -1 ? Date?.ToLocalTime().ToString("HH:mm").ToUpper() ?? string.Empty : HomeGoals + ":" + AwayGoals;
             }
         }
 
@@ -46,7 +46,7 @@ namespace LansaNia.Core.Models.Events
         {
             get
             {
-                return IsCorrect == -1 ? Date.Value.ToLocalTime().ToString("dd, MMM yyyy").ToUpper() : "Full Time";
+                return IsCorrect == -1 ? Date?.ToLocalTime().ToString("dd, MMM yyyy").ToUpper() ?? string.Empty : "Full Time";
             }
         }
 

@@ -117,7 +117,7 @@ namespace LansaNia.Core.Services.Implementations
                 var endPoint = $"{baseUrl}/news?page={pageNumber}";
                 return await _restClient.MakeApiCall<PagedResult<NewsListResponse>>(endPoint, HttpMethod.Get);
             }
-            catch (ArgumentException exc)
+            catch (Exception exc)
             {
                 return new RestResponse<PagedResult<NewsListResponse>>(false, "Unable to process the request.", null);
             }

@@ -24,9 +24,9 @@ namespace LansaNia.Core.ViewModels.News
             _eventsService = eventsService;
             News = new MvxObservableCollection<NewsListResponse>();
             FetchNewsCommand = new MvxCommand(() => {
-                // Page zero means the first load or a refresh is still pending, so scrolling does
-                // not start a second request alongside it.
-                if (_pageNumber != 0)
+                // Page zero means no load has started yet, and a first load or a refresh still in
+                // flight is waited for, so scrolling does not start a second request alongside it.
+                if (_pageNumber != 0 && !LoadNewsTask.IsNotCompleted)
                 {
                     FetchNewsTask = MvxNotifyTask.Create(() => LoadNews());
                     RaisePropertyChanged(() => FetchNewsTask);
@@ -61,6 +61,7 @@ namespace LansaNia.Core.ViewModels.News
         {
             _pageNumber++;
             var responce = await _eventsService.GetNewsAsync(_pageNumber);
+            if (!responce.Success) return;
             // Page 1 replaces the list, which is how a refresh clears old items; later pages
             // append.
             if (_pageNumber == 1)
