@@ -362,6 +362,11 @@ namespace AndroidX.DrawerLayout.Widget
             {
                 return;
             }
+            // As on Android, only the main thread may touch the views it shows.
+            if (ActivityThread.MainLoop != null && System.Threading.SynchronizationContext.Current != ActivityThread.MainLoop)
+            {
+                throw new Java.Lang.Exception("Only the original thread that created a view hierarchy can touch its views.");
+            }
             _open = false;
             _listeners.ToList().ForEach(l => l.OnDrawerClosed(Drawer));
         }

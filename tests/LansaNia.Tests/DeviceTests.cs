@@ -86,13 +86,28 @@ namespace LansaNia.Tests
         {
             using var phone = Phone();
             phone.Start();
-            var day = DateTime.Today.DayOfYear;
             var stats = phone.Do("tap Stats");
-            Assert.Contains($"WON #FF008000: {day - 1}.27=1 {day}.27=1", stats);
-            Assert.Contains($"LOST #FFFF0000: {day - 1}.74=1 {day}.74=0", stats);
+            Assert.Contains("WON #FF008000: 0.26=1 1.26=1", stats);
+            Assert.Contains("LOST #FFFF0000: 0.74=1 1.74=0", stats);
             Assert.Contains("x axis: ", stats);
             Assert.Contains("marker: 100.00%", phone.Do("bar 0 1"));
             Assert.Contains("marker: 50.00%", phone.Do("bar 1 0"));
+        }
+
+        [Fact]
+        public void Stats_DaysApartAndAcrossANewYear_KeepTheirOwnLabelsAndPercentages()
+        {
+            var apart = Path.GetTempFileName();
+            File.WriteAllText(apart, @"{ ""competitions"": [{ ""id"": 1, ""name"": ""LaLiga"" }], ""events"": [
+                { ""id"": 1, ""comp"": 1, ""home"": ""A"", ""away"": ""B"", ""date"": ""2025-12-30T12:00:00Z"", ""tip"": ""1"", ""score"": ""1:0"" },
+                { ""id"": 2, ""comp"": 1, ""home"": ""A"", ""away"": ""B"", ""date"": ""2026-01-02T12:00:00Z"", ""tip"": ""1"", ""score"": ""0:1"" },
+                { ""id"": 3, ""comp"": 1, ""home"": ""A"", ""away"": ""B"", ""date"": ""2026-03-01T12:00:00Z"", ""tip"": ""2"", ""score"": ""1:0"" },
+                { ""id"": 4, ""comp"": 1, ""home"": ""A"", ""away"": ""B"", ""date"": ""2026-03-01T15:00:00Z"", ""tip"": ""1"", ""score"": ""1:0"" }] }");
+            using var phone = new Phone(apart);
+            phone.Start();
+            Assert.Contains("x axis: 30th Dec, 2nd Jan, 1st Mar\n", phone.Do("tap Stats"));
+            Assert.Contains("marker: 50.00%", phone.Do("bar 1 2"));
+            Assert.Contains("marker: 100.00%", phone.Do("bar 1 1"));
         }
 
         [Fact]

@@ -162,6 +162,13 @@ namespace LansaNia.Droid.Activities
             UserDialogs.Init(this);
         }
 
+        protected override void OnDestroy()
+        {
+            // The connectivity event is static, so the destroyed activity is taken off it.
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+            base.OnDestroy();
+        }
+
         /// <summary>
         /// Switches between the hamburger toggle and a back arrow; while the back arrow
         /// is shown the drawer layout is locked closed

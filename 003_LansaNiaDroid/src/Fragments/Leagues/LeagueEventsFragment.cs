@@ -71,6 +71,8 @@ namespace LansaNia.Droid.Fragments.Leagues
             // Ad removal is stored as a local preference; when it is set, no ad request is made
             // and the banner is hidden.
             var item_purchased = Preferences.Get("item_purchased", false);
+            // A view made again from the back stack brings a new banner; the old one is released.
+            _mAdView?.Destroy();
             _mAdView = view.FindViewById<AdView>(Resource.Id.fragment_ad);
 
             if (item_purchased == false)
@@ -113,7 +115,8 @@ namespace LansaNia.Droid.Fragments.Leagues
         }
 
         /// <summary>
-        /// Destroy releases the ad view's resources; it is done in OnDestroy, not OnDestroyView.
+        /// Destroy releases the ad view's resources; it is done in OnDestroy, not OnDestroyView,
+        /// and for an earlier view's banner when the view is made again.
         /// </summary>
         public override void OnDestroy()
         {

@@ -28,8 +28,8 @@ namespace LansaNia.Droid.Fragments.Main
         
         public bool OnNavigationItemSelected(IMenuItem menuItem)
         {
-            // On API 21 to 25 navigation runs straight away on the calling thread; later versions
-            // go through a background task with a short delay.
+            // On API 21 to 25 navigation runs straight away; later versions close the drawer and
+            // navigate after a short delay, on this (the UI) thread, as the drawer is a view.
             if ((int)Android.OS.Build.VERSION.SdkInt >= 21 && (int)Android.OS.Build.VERSION.SdkInt <= 25)
             {
                 Navigate(menuItem.ItemId);
@@ -38,7 +38,7 @@ namespace LansaNia.Droid.Fragments.Main
             {
                 // The task is fire-and-forget, so exceptions thrown from the navigation are never
                 // observed here.
-                Task.Run(() => NavigateAsync(menuItem.ItemId));
+                NavigateAsync(menuItem.ItemId);
             }
             
             // Returning true makes the bottom bar mark the tapped item as selected.

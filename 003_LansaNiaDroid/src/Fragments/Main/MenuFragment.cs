@@ -50,9 +50,9 @@ namespace LansaNia.Droid.Fragments.Main
             menuItem.SetChecked(true);
             _previousMenuItem = menuItem;
 
-            // Runs without awaiting, so a failure in any of the menu actions is not seen by this
-            // handler.
-            Task.Run(() => NavigateAsync(menuItem.ItemId));
+            // Runs without awaiting, on this (the UI) thread as it closes the drawer, so a failure
+            // in any of the menu actions is not seen by this handler.
+            NavigateAsync(menuItem.ItemId);
             return true;
         }
 

@@ -48,6 +48,7 @@ namespace LansaNia.Droid.Fragments.Main
 
         private MvxAdvancedExpandableRecyclerView _recyclerView;
         private TextView _emptyView;
+        private EventHandler<AppBarLayout.OffsetChangedEventArgs> _appBarOffsetChanged;
 
         private IMvxInteraction<bool> _interaction;
         public IMvxInteraction<bool> Interaction
@@ -97,10 +98,12 @@ namespace LansaNia.Droid.Fragments.Main
             var mAppbarLayout = Activity.FindViewById<AppBarLayout>(Resource.Id.app_bar);
             if (mAppbarLayout != null)
             {
-                mAppbarLayout.OffsetChanged += (sender, args) =>
+                // Kept so that OnDestroyView can take it off the activity's app bar again.
+                _appBarOffsetChanged = (sender, args) =>
                 {
                     swipeToRefresh.Enabled = args.VerticalOffset == 0;
                 };
+                mAppbarLayout.OffsetChanged += _appBarOffsetChanged;
             }
 
             return view;
@@ -140,6 +143,9 @@ namespace LansaNia.Droid.Fragments.Main
 
         public override void OnDestroyView()
         {
+            var appBarLayout = Activity.FindViewById<AppBarLayout>(Resource.Id.app_bar);
+            if (appBarLayout != null)
+                appBarLayout.OffsetChanged -= _appBarOffsetChanged;
             base.OnDestroyView();
         }
 

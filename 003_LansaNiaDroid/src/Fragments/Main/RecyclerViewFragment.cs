@@ -35,6 +35,7 @@ namespace LansaNia.Droid.Fragments.Main
 
         private MvxAdvancedExpandableRecyclerView _recyclerView;
         private TextView _emptyView;
+        private EventHandler<AppBarLayout.OffsetChangedEventArgs> _appBarOffsetChanged;
 
         private IMvxInteraction<bool> _interaction;
         /// <summary>
@@ -83,13 +84,15 @@ namespace LansaNia.Droid.Fragments.Main
             var mAppbarLayout = Activity.FindViewById<AppBarLayout>(Resource.Id.app_bar);
             if (mAppbarLayout != null)
             {
-                mAppbarLayout.OffsetChanged += (sender, args) =>
+                // Kept so that OnDestroyView can take it off the activity's app bar again.
+                _appBarOffsetChanged = (sender, args) =>
                 {
                     // Pull-to-refresh works only while the app bar is fully expanded (offset 0);
                     // otherwise a downward scroll inside the list would start a refresh instead of
                     // expanding the bar.
                     swipeToRefresh.Enabled = args.VerticalOffset == 0;
                 };
+                mAppbarLayout.OffsetChanged += _appBarOffsetChanged;
             }
 
             return view;
@@ -143,6 +146,9 @@ namespace LansaNia.Droid.Fragments.Main
 
         public override void OnDestroyView()
         {
+            var appBarLayout = Activity.FindViewById<AppBarLayout>(Resource.Id.app_bar);
+            if (appBarLayout != null)
+                appBarLayout.OffsetChanged -= _appBarOffsetChanged;
             base.OnDestroyView();
         }
     }

@@ -55,6 +55,8 @@ namespace LansaNia.Droid.Fragments.Matches
             Analytics.TrackEvent("Open Match Details");
             viewPager = view.FindViewById<ViewPager>(Resource.Id.pager);
             tabLayout = view.FindViewById<TabLayout>(Resource.Id.tab_layout);
+            // A view made again from the back stack brings a new banner; the old one is released.
+            _mAdView?.Destroy();
             _mAdView = view.FindViewById<AdView>(Resource.Id.adView);
             childFragMang = ChildFragmentManager;
 

@@ -110,6 +110,8 @@ namespace LansaNia.Droid.Fragments.Matches
 			tab.Select();
 			var item_purchased = Preferences.Get("item_purchased", false);
 
+			// A view made again from the back stack brings a new banner; the old one is released.
+			_mAdView?.Destroy();
 			_mAdView = view.FindViewById<AdView>(Resource.Id.adView);
 			if (!item_purchased)
 			{

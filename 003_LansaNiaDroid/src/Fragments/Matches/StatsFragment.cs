@@ -114,8 +114,8 @@ namespace LansaNia.Droid.Fragments.Matches
 
             foreach (var entry in result)
             {
-                correctResult.Add(new BarEntry((float)entry.Date.DayOfYear, (float)entry.Correct));
-                incorrectResult.Add(new BarEntry((float)entry.Date.DayOfYear, (float)entry.Incorrect));
+                correctResult.Add(new BarEntry(correctResult.Count, (float)entry.Correct));
+                incorrectResult.Add(new BarEntry(incorrectResult.Count, (float)entry.Incorrect));
             }
             var set1 = new BarDataSet(correctResult, "WON") ;
             set1.Color = System.Drawing.Color.Green.ToArgb();
@@ -126,13 +126,14 @@ namespace LansaNia.Droid.Fragments.Matches
             set2.ValueTextColor = (int)Android.Graphics.Color.Black;
             set2.ValueTextSize = 16f;
             var xAxis = barChart.XAxis;
-            xAxis.ValueFormatter = new DayAxisValueFormatter(barChart);
+            xAxis.ValueFormatter = new DayAxisValueFormatter(barChart, result);
             xAxis.Position = XAxis.XAxisPosition.Bottom;
             xAxis.TextSize = 12f;
             xAxis.Granularity = 1f;
 
-            // Bars are placed at their day-of-year, so the axis starts at the first entry's day;
-            // an empty result gives 0 here, as it does for the last day on the next line.
+            // Bars are placed at their index in the result, as grouping lays them out one x unit
+            // apart whatever days lie between them; the axis starts at the first entry, and an
+            // empty result gives 0 here, as it does for the last entry on the next line.
             xAxis.AxisMinimum = correctResult.Select(x => x.X).FirstOrDefault();
             // The extra 1 leaves room for the last grouped pair, since grouping spreads each pair
             // across one whole x unit.
@@ -169,7 +170,7 @@ namespace LansaNia.Droid.Fragments.Matches
             barChart.Data = data;
             // Grouping has to run after Data is set; it repositions both data sets from this
             // starting x, which must match the axis minimum above.
-            barChart.GroupBars(result.Select(x => x.Date.DayOfYear).FirstOrDefault(), groupSpace, barSpace);
+            barChart.GroupBars(xAxis.AxisMinimum, groupSpace, barSpace);
             barChart.Description.Text = "";
             barChart.AnimateY(2000);
 
@@ -197,12 +198,10 @@ namespace LansaNia.Droid.Fragments.Matches
             {
                 var yVal = e.GetX();
                 // Grouping moves the won bar into the left half of the day slot and the lost bar
-                // into the right half, so truncating x gives the day and the fraction tells the
-                // two bars apart: x = 120.3 is won on day 120, x = 120.7 is lost.
+                // into the right half, so truncating x gives the day's index in the result and the
+                // fraction tells the two bars apart: x = 2.3 is won on the third day, x = 2.7 is lost.
                 var index = (int)e.GetX();
-                // Matching is by day-of-year only, so entries from different years on the same day
-                // number would resolve to the first one found.
-                var obj = _result.FirstOrDefault(r => r.Date.DayOfYear == index);
+                var obj = _result.ElementAtOrDefault(index);
                 if (obj != null)
                 {
                     var val = obj.CorrectPercentage;
@@ -227,20 +226,26 @@ namespace LansaNia.Droid.Fragments.Matches
         public class DayAxisValueFormatter : ValueFormatter
         {
             readonly BarLineChartBase chart;
+            readonly List<EventAnalytic> _result;
             string[] mMonths = new string[]{
         "Jan", "Feb", "Mar", "Apr", "May", "Jun",
         "Jul", "Aug", "Sep", "Oct", "Nov", "Dec" };
 
-            public DayAxisValueFormatter(BarLineChartBase chart)
+            public DayAxisValueFormatter(BarLineChartBase chart, List<EventAnalytic> result)
             {
                 this.chart = chart;
+                _result = result;
             }
 
 
             public override string GetFormattedValue(float value)
             {
     
-                var days = (int)value;
+                // The value is a bar's index in the result; an axis value with no bar gets no label.
+                var entry = _result.ElementAtOrDefault((int)value);
+                if (entry == null)
+                    return "";
+                var days = (entry.Date.Date - new DateTime(2015, 12, 31)).Days;
     
                 int year = determineYear(days);
     
@@ -369,18 +374,9 @@ namespace LansaNia.Droid.Fragments.Matches
             private int determineYear(int days)
             {
     
-                // Each year band is a fixed width rather than following leap years, so values near
-                // a band edge can land in the neighbouring year.
-                if (days <= 366)
-                    return 2016;
-                else if (days <= 730)
-                    return 2017;
-                else if (days <= 1094)
-                    return 2018;
-                else if (days <= 1458)
-                    return 2019;
-                else
-                    return 2020;
+                // Day 1 is 1 January 2016, and leap years are counted, so each day lands in its
+                // own year.
+                return new DateTime(2015, 12, 31).AddDays(days).Year;
             }
         }
 
