@@ -23,6 +23,8 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        Lollipop = 21,
+        NMr1 = 25,
         Q = 29
     }
 

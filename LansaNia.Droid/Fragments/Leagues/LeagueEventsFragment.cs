@@ -62,7 +62,7 @@ namespace LansaNia.Droid.Fragments.Leagues
 
             if (_recyclerView != null)
             {
-                _recyclerView.AddItemDecoration(new DividerItemDecoration(Context, (int)Android.Widget.Orientation.Vertical));
+                _recyclerView.AddItemDecoration(new DividerItemDecoration(Context, DividerItemDecoration.Vertical));
                 _recyclerView.HasFixedSize = true;
                 var layoutManager = new LinearLayoutManager(Activity);
                 _recyclerView.SetLayoutManager(layoutManager);

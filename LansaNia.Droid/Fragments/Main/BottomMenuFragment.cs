@@ -11,7 +11,7 @@ using LansaNia.Droid.Activities;
 
 namespace LansaNia.Droid.Fragments.Main
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), 2131296340, addToBackStack:false)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.bottom_menu_frame, addToBackStack:false)]
     [Register("LansaNia.Droid.Fragments.Main.BottomMenuFragment")]
     public class BottomMenuFragment : MvvmCross.Droid.Support.V4.MvxFragment<BottomMenuViewModel>, BottomNavigationView.IOnNavigationItemSelectedListener
     {
@@ -30,7 +30,7 @@ namespace LansaNia.Droid.Fragments.Main
         {
             // On API 21 to 25 navigation runs straight away; later versions close the drawer and
             // navigate after a short delay, on this (the UI) thread, as the drawer is a view.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21 && (int)Android.OS.Build.VERSION.SdkInt <= 25)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop && Android.OS.Build.VERSION.SdkInt <= BuildVersionCodes.NMr1)
             {
                 Navigate(menuItem.ItemId);
             }

@@ -23,7 +23,7 @@ namespace LansaNia.Droid.Fragments.Main
 
     
     
-    [MvxFragmentPresentation(typeof(MainViewModel), 2131296498, addToBackStack:false)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.navigation_frame, addToBackStack:false)]
     [Register("LansaNia.Droid.Fragments.Main.MenuFragment")]
     public class MenuFragment : MvvmCross.Droid.Support.V4.MvxFragment<MenuViewModel>, NavigationView.IOnNavigationItemSelectedListener
     {

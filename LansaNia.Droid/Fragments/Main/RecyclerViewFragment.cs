@@ -66,7 +66,7 @@ namespace LansaNia.Droid.Fragments.Main
 
             if (_recyclerView != null)
             {
-                _recyclerView.AddItemDecoration(new DividerItemDecoration(Context, (int)Android.Widget.Orientation.Vertical));
+                _recyclerView.AddItemDecoration(new DividerItemDecoration(Context, DividerItemDecoration.Vertical));
                 _recyclerView.HasFixedSize = true;
                 var layoutManager = new LinearLayoutManager(Activity);
                 _recyclerView.SetLayoutManager(layoutManager);
