@@ -30,7 +30,7 @@ namespace LansaNia.Core.ViewModels.Combos
             _eventsService = eventsService;
             BeProCommand = new MvxAsyncCommand(async () =>
             {
-                await NavigateToCombo();
+                await NavigateToComboSubscriptions();
             });
         }
 
@@ -41,7 +41,7 @@ namespace LansaNia.Core.ViewModels.Combos
 
         public IMvxAsyncCommand BeProCommand { get; private set; }
 
-        private async Task NavigateToCombo()
+        private async Task NavigateToComboSubscriptions()
         {
             await _navigationService.Navigate<ComboSubscriptionsViewModel>();
         }
@@ -109,13 +109,13 @@ namespace LansaNia.Core.ViewModels.Combos
                 ProBoughtVisible = true;
             }
             _comboType = comboType;
-            var dateParse = ComboType.Sure;
+            var parsedComboType = ComboType.Sure;
             if (!string.IsNullOrWhiteSpace(comboType))
             {
-                dateParse = (ComboType)Enum.Parse(typeof(ComboType), comboType);
+                parsedComboType = (ComboType)Enum.Parse(typeof(ComboType), comboType);
             }
 
-            var result = await _eventsService.GetCombosAsync(null, dateParse);
+            var result = await _eventsService.GetCombosAsync(null, parsedComboType);
             if (result.Success)
             {
                 ComboList = new MvxObservableCollection<ComboList>(result.Result);

@@ -74,9 +74,9 @@ namespace LansaNia.Core.ViewModels.Main
                 Date = date;
                 // DateTime.Parse uses the current culture, so the date text must be in a format
                 // that culture accepts, or it throws.
-                var t = DateTime.Parse(date);
+                var dateParse = DateTime.Parse(date);
                 // Only page 1 is requested, so each date shows at most the first page of matches.
-                var result = await _eventsService.GetEventsAsync(1, t);
+                var result = await _eventsService.GetEventsAsync(1, dateParse);
                 if (result.Success)
                 {
                     EventList = new MvxObservableCollection<EventList>(result.Result);

@@ -26,12 +26,12 @@ namespace LansaNia.Droid.Fragments.Combos
 
             Analytics.TrackEvent("Open Combo Matches");
 
-            var _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.recyclerView);
-            if (_recyclerView != null)
+            var recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.recyclerView);
+            if (recyclerView != null)
             {
-                _recyclerView.HasFixedSize = true;
+                recyclerView.HasFixedSize = true;
                 LinearLayoutManager linearLayoutManager = new LinearLayoutManager(Activity);
-                _recyclerView.SetLayoutManager(linearLayoutManager);
+                recyclerView.SetLayoutManager(linearLayoutManager);
             }
 
             ((MainActivity)Activity).ShowBackButton(true);

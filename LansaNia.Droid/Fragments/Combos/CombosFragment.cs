@@ -81,19 +81,19 @@ namespace LansaNia.Droid.Fragments.Combos
             return view;
         }
 
-        MvxBundle CreateBundle(int v)
+        MvxBundle CreateBundle(int comboType)
         {
             var bundle = new MvxBundle();
-            bundle.Data.Add("comboType", v.ToString());
+            bundle.Data.Add("comboType", comboType.ToString());
             return bundle;
         }
 
-        LinearLayout SetTabTitle(Android.Content.Context context, int v)
+        LinearLayout SetTabTitle(Android.Content.Context context, int position)
         {
             ImageView imgView = new ImageView(context);
             TextView txtView = new TextView(context);
 
-            if (v == 0)
+            if (position == 0)
             {
                 txtView.Text = "SURE BETS";
                 imgView.SetImageResource(Resource.Drawable.sure_bets_red);

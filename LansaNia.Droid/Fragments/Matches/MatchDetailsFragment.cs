@@ -64,13 +64,13 @@ namespace LansaNia.Droid.Fragments.Matches
 			{
 				// Each page gets its own bundle holding the same event serialized as JSON under
 				// "ev". The page view models read it from there.
-				var p = CreateBundle(ViewModel.Event);
-				var m = CreateBundle(ViewModel.Event);
+				var predictionsBundle = CreateBundle(ViewModel.Event);
+				var factsBundle = CreateBundle(ViewModel.Event);
 
 				var items = new List<MvxViewPagerFragmentInfo>
 				{
-					new MvxViewPagerFragmentInfo("RecyclerView 0", "0",typeof(MatchDetailsPredictionsFragment), new MvxViewModelRequest(typeof(MatchDetailsPredictionsViewModel), p)),
-					new MvxViewPagerFragmentInfo("RecyclerView 1", "1",typeof(MatchDetailsFactsFragment), new MvxViewModelRequest(typeof(MatchDetailsFactsViewModel), m)),
+					new MvxViewPagerFragmentInfo("RecyclerView 0", "0",typeof(MatchDetailsPredictionsFragment), new MvxViewModelRequest(typeof(MatchDetailsPredictionsViewModel), predictionsBundle)),
+					new MvxViewPagerFragmentInfo("RecyclerView 1", "1",typeof(MatchDetailsFactsFragment), new MvxViewModelRequest(typeof(MatchDetailsFactsViewModel), factsBundle)),
 				};
 				// The adapter uses the child fragment manager, so the page fragments are owned by
 				// this fragment and torn down with it.
@@ -123,11 +123,11 @@ namespace LansaNia.Droid.Fragments.Matches
         /// <summary>
         /// Packs the event as JSON under the "ev" key for a page's view model request.
         /// </summary>
-        private MvxBundle CreateBundle(EventItemModel v)
+        private MvxBundle CreateBundle(EventItemModel eventItem)
         {
-            var a = new MvxBundle();
-            a.Data.Add("ev", JsonConvert.SerializeObject(v));
-            return a;
+            var bundle = new MvxBundle();
+            bundle.Data.Add("ev", JsonConvert.SerializeObject(eventItem));
+            return bundle;
         }
 
 
@@ -135,26 +135,26 @@ namespace LansaNia.Droid.Fragments.Matches
         /// Builds a centered white tab label. Index 0 gives "PREDICTIONS", and any other value
         /// gives "STATISTICS".
         /// </summary>
-        private LinearLayout SetTabTitle(Context context, int v)
+        private LinearLayout SetTabTitle(Context context, int position)
         {
-	        TextView textHome = new TextView(context) { };
-			if (v == 0)
+	        TextView textTitle = new TextView(context) { };
+			if (position == 0)
 			{
-				textHome.Text = "PREDICTIONS";
+				textTitle.Text = "PREDICTIONS";
 			}
 			else
 			{
-				textHome.Text = "STATISTICS";
+				textTitle.Text = "STATISTICS";
 			}
-			textHome.TextSize = 16;
-	        textHome.TextAlignment = TextAlignment.Center;
-	        textHome.Gravity = GravityFlags.Center;
-			textHome.SetTextColor(Color.White); 
+			textTitle.TextSize = 16;
+	        textTitle.TextAlignment = TextAlignment.Center;
+	        textTitle.Gravity = GravityFlags.Center;
+			textTitle.SetTextColor(Color.White); 
 
 			var layout = new LinearLayout(context);
 	        layout.SetGravity(GravityFlags.Center);
 			layout.Orientation = Orientation.Vertical;
-			layout.AddView(textHome);
+			layout.AddView(textTitle);
 			return layout;
 		}
 
@@ -199,18 +199,18 @@ namespace LansaNia.Droid.Fragments.Matches
         /// </summary>
         class AdListener : Android.Gms.Ads.AdListener
         {
-	        private MatchDetailsFragment that;
+	        private MatchDetailsFragment _fragment;
 
-	        public AdListener(MatchDetailsFragment t)
+	        public AdListener(MatchDetailsFragment fragment)
 	        {
-		        that = t;
+		        _fragment = fragment;
 	        }
 	        public override void OnAdLoaded()
 	        {
 		        base.OnAdLoaded();
 		        // mInterstitialAd is always set before the listener is created, so it is not null
 		        // at this point.
-		        that.mInterstitialAd.Show();
+		        _fragment.mInterstitialAd.Show();
 	        }
         }
 	}

@@ -58,26 +58,26 @@ namespace LansaNia.Droid.Fragments.Matches
             {
 	            viewPager.AddOnPageChangeListener(this);
 
-				MvxBundle n = CreateBundle(now, -3);
-				MvxBundle l = CreateBundle(now, -2);
-				MvxBundle m = CreateBundle(now, -1);
-				MvxBundle p = CreateBundle(now, 0);
-				MvxBundle a = CreateBundle(now, 1);
-				MvxBundle g = CreateBundle(now, 2);
+				MvxBundle threeDaysAgo = CreateBundle(now, -3);
+				MvxBundle twoDaysAgo = CreateBundle(now, -2);
+				MvxBundle yesterday = CreateBundle(now, -1);
+				MvxBundle today = CreateBundle(now, 0);
+				MvxBundle tomorrow = CreateBundle(now, 1);
+				MvxBundle inTwoDays = CreateBundle(now, 2);
 				// The calendar page starts from today.
-				MvxBundle q = CreateBundle(now, 0);
+				MvxBundle calendar = CreateBundle(now, 0);
 
 				// The page order must match the tab indices used below: 3 is today and 6 is the
 				// calendar, which the tab listeners depend on.
 				var items = new List<MvxViewPagerFragmentInfo>
 				{
-					new MvxViewPagerFragmentInfo("RecyclerView 0", "0",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), n)),
-					new MvxViewPagerFragmentInfo("RecyclerView 1", "1",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), l)),
-					new MvxViewPagerFragmentInfo("RecyclerView 2", "2",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), m)),
-					new MvxViewPagerFragmentInfo("TODAY", "3",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), p)),
-					new MvxViewPagerFragmentInfo("RecyclerView 4", "4",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), a)),
-					new MvxViewPagerFragmentInfo("RecyclerView 5", "5",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), g)),
-					new MvxViewPagerFragmentInfo("RecyclerView 6", "6",typeof(RecyclerCalendarViewFragment), new MvxViewModelRequest(typeof(RecyclerCalendarViewModel), q))
+					new MvxViewPagerFragmentInfo("RecyclerView 0", "0",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), threeDaysAgo)),
+					new MvxViewPagerFragmentInfo("RecyclerView 1", "1",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), twoDaysAgo)),
+					new MvxViewPagerFragmentInfo("RecyclerView 2", "2",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), yesterday)),
+					new MvxViewPagerFragmentInfo("TODAY", "3",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), today)),
+					new MvxViewPagerFragmentInfo("RecyclerView 4", "4",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), tomorrow)),
+					new MvxViewPagerFragmentInfo("RecyclerView 5", "5",typeof(RecyclerViewFragment), new MvxViewModelRequest(typeof(RecyclerViewModel), inTwoDays)),
+					new MvxViewPagerFragmentInfo("RecyclerView 6", "6",typeof(RecyclerCalendarViewFragment), new MvxViewModelRequest(typeof(RecyclerCalendarViewModel), calendar))
 				};
 				viewPager.Adapter = new CustomPagerAdapter(Activity, ChildFragmentManager, items);
 			}
@@ -158,19 +158,19 @@ namespace LansaNia.Droid.Fragments.Matches
 		/// </summary>
 		private void SetTabLayout(int position, float weight,TabLayout tabLayout)
 		{
-			var layout1 = ((LinearLayout)((ViewGroup)tabLayout.GetChildAt(0)).GetChildAt(position));
-			var layout_params = (LinearLayout.LayoutParams)layout1.LayoutParameters;
+			var tabView = ((LinearLayout)((ViewGroup)tabLayout.GetChildAt(0)).GetChildAt(position));
+			var layout_params = (LinearLayout.LayoutParams)tabView.LayoutParameters;
 			layout_params.Weight = weight;
-			layout1.LayoutParameters = layout_params;
+			tabView.LayoutParameters = layout_params;
 		}
 
-		private MvxBundle CreateBundle(DateTime now, int v)
+		private MvxBundle CreateBundle(DateTime now, int days)
         {
-            var a = new MvxBundle();
+            var bundle = new MvxBundle();
             // The date is passed in the current culture's default string form, so the reader must
             // parse it with the same culture.
-            a.Data.Add("date", now.AddDays(v).ToString());
-            return a;
+            bundle.Data.Add("date", now.AddDays(days).ToString());
+            return bundle;
         }
 
         private LinearLayout SetTabTitle(Context context, DateTime now, int days)
@@ -178,14 +178,14 @@ namespace LansaNia.Droid.Fragments.Matches
             // Day and month names are fixed to en-US regardless of the device language, for
             // example "MON" and "05 JAN".
             var info = CultureInfo.CreateSpecificCulture("en-US");
-            TextView textHome = new TextView(context) { };
+            TextView textDay = new TextView(context) { };
             if (days == 0)
-                textHome.Text = "TODAY";
+                textDay.Text = "TODAY";
             else
-                textHome.Text = now.AddDays(days).ToString("ddd", info).ToUpper();
-            textHome.TextSize = 12;
-            textHome.TextAlignment = TextAlignment.Center;
-            textHome.SetTextColor(Color.White);
+                textDay.Text = now.AddDays(days).ToString("ddd", info).ToUpper();
+            textDay.TextSize = 12;
+            textDay.TextAlignment = TextAlignment.Center;
+            textDay.SetTextColor(Color.White);
 
             TextView textDate = new TextView(context) { };
             textDate.Text = now.AddDays(days).ToString("dd MMM", info).ToUpper();
@@ -195,7 +195,7 @@ namespace LansaNia.Droid.Fragments.Matches
 
             var layout = new LinearLayout(context);
             layout.Orientation = Orientation.Vertical;
-            layout.AddView(textHome);
+            layout.AddView(textDay);
             layout.AddView(textDate);
             return layout;
         }
@@ -234,10 +234,10 @@ namespace LansaNia.Droid.Fragments.Matches
         {
             if (tab.Position == 6)
             {
-                var d = ((CustomPagerAdapter)viewPager.Adapter).GetRegisteredFragment(tab.Position);
-                if (d != null)
+                var fragment = ((CustomPagerAdapter)viewPager.Adapter).GetRegisteredFragment(tab.Position);
+                if (fragment != null)
                 {
-                    ((RecyclerCalendarViewFragment)d).ToggleCalendar();
+                    ((RecyclerCalendarViewFragment)fragment).ToggleCalendar();
                 }
             }
 
@@ -250,10 +250,10 @@ namespace LansaNia.Droid.Fragments.Matches
         {
             if (tab.Position == 6)
             {
-                var d = ((CustomPagerAdapter)viewPager.Adapter).GetRegisteredFragment(tab.Position);
-                if (d != null)
+                var fragment = ((CustomPagerAdapter)viewPager.Adapter).GetRegisteredFragment(tab.Position);
+                if (fragment != null)
                 {
-                    ((RecyclerCalendarViewFragment)d).ShowCalendar();
+                    ((RecyclerCalendarViewFragment)fragment).ShowCalendar();
                 }
             }
         }

@@ -60,15 +60,15 @@ namespace LansaNia.Droid.Fragments.Matches
 
         private class AdListener : global::Android.Gms.Ads.AdListener
         {
-            private StatsFragment that;
-            public AdListener(StatsFragment t)
+            private StatsFragment _fragment;
+            public AdListener(StatsFragment fragment)
             {
-                that = t;
+                _fragment = fragment;
             }
             public override void OnAdLoaded()
             {
                 base.OnAdLoaded();
-                that.mInterstitialAd.Show();
+                _fragment.mInterstitialAd.Show();
             }
         }
 
@@ -196,18 +196,18 @@ namespace LansaNia.Droid.Fragments.Matches
 
             public override void RefreshContent(Entry e, Highlight highlight)
             {
-                var yVal = e.GetX();
+                var xVal = e.GetX();
                 // Grouping moves the won bar into the left half of the day slot and the lost bar
                 // into the right half, so truncating x gives the day's index in the result and the
                 // fraction tells the two bars apart: x = 2.3 is won on the third day, x = 2.7 is lost.
                 var index = (int)e.GetX();
-                var obj = _result.ElementAtOrDefault(index);
-                if (obj != null)
+                var analytic = _result.ElementAtOrDefault(index);
+                if (analytic != null)
                 {
-                    var val = obj.CorrectPercentage;
-                    if (yVal >= index + 0.5)
+                    var val = analytic.CorrectPercentage;
+                    if (xVal >= index + 0.5)
                     {
-                        val = obj.IncorrectPercentage;
+                        val = analytic.IncorrectPercentage;
                     }
                     _tvContent.Text = string.Format("{0:N2}%", val);
                 }
