@@ -223,8 +223,7 @@ namespace LansaNia.Droid.Activities
             var mToolbar = (Toolbar)FindViewById(Resource.Id.toolbar);
             var title = mToolbar.FindViewById<TextView>(Resource.Id.toolbar_title);
 
-            string newText = "LansaNia";
-            title.Text = newText;
+            title.Text = "LansaNia";
         }
 
         /// <summary>
@@ -235,7 +234,6 @@ namespace LansaNia.Droid.Activities
         ///</param>
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            int id = item.ItemId;
             return base.OnOptionsItemSelected(item);
         }
 

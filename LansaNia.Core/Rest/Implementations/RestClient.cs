@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using MvvmCross.Base;
 using MvvmCross.Logging;
+using LansaNia.Core.Constants;
 using LansaNia.Core.Models.Base;
 using LansaNia.Core.Rest.Interfaces;
 
@@ -50,7 +51,7 @@ namespace LansaNia.Core.Rest.Implementations
                             if (response.StatusCode == HttpStatusCode.OK)
                             {
                                 var successResult = _jsonConverter.DeserializeObject<TResult>(content);
-                                return new RestResponse<TResult>(true, "Request successful.", successResult);
+                                return new RestResponse<TResult>(true, RestConstants.REQUEST_SUCCESSFUL, successResult);
                             }
                         }
                         else
@@ -71,7 +72,7 @@ namespace LansaNia.Core.Rest.Implementations
                         throw;
                     }
 
-                    return new RestResponse<TResult>(false, "Unable to process the request.");
+                    return new RestResponse<TResult>(false, RestConstants.REQUEST_FAILURE);
                 }
             }
         }

@@ -26,8 +26,7 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
-                var endPoint = $"{baseUrl}/v2/event?sportId={sportId}&date={date.ToString("yyyy-MM-dd")}";
+                var endPoint = $"{RestConstants.BASE_URL_ENVIRONMENT}/v2/event?sportId={sportId}&date={date.ToString("yyyy-MM-dd")}";
                 var response = await _restClient.MakeApiCall<List<EventList>>(endPoint, HttpMethod.Get);
                 foreach (var eventList in response.Result)
                 {
@@ -37,7 +36,7 @@ namespace LansaNia.Core.Services.Implementations
             }
             catch (Exception ex)
             {
-                return new RestResponse<List<EventList>>(false, "Unable to process the request.", null);
+                return new RestResponse<List<EventList>>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
 
@@ -45,14 +44,13 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
                 var endPoint =
-                    $"{baseUrl}/combo?date={date?.ToLocalTime().ToString("yyyy-MM-dd")}&comboType={comboType}";
+                    $"{RestConstants.BASE_URL_ENVIRONMENT}/combo?date={date?.ToLocalTime().ToString("yyyy-MM-dd")}&comboType={comboType}";
                 return await _restClient.MakeApiCall<List<ComboList>>(endPoint, HttpMethod.Get);
             }
             catch (Exception ex)
             {
-                return new RestResponse<List<ComboList>>(false, "Unable to process the request.", null);
+                return new RestResponse<List<ComboList>>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
 
@@ -65,7 +63,7 @@ namespace LansaNia.Core.Services.Implementations
             }
             catch (Exception exc)
             {
-                return new RestResponse<List<LeagueList>>(false, "Unable to process the request.", null);
+                return new RestResponse<List<LeagueList>>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
 
@@ -78,7 +76,7 @@ namespace LansaNia.Core.Services.Implementations
             }
             catch (Exception exc)
             {
-                return new RestResponse<List<EventAnalytic>>(false, "Unable to process the request.", null);
+                return new RestResponse<List<EventAnalytic>>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
 
@@ -86,13 +84,12 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
-                var endPoint = $"{baseUrl}/v2/event/get/{competitionId}";
+                var endPoint = $"{RestConstants.BASE_URL_ENVIRONMENT}/v2/event/get/{competitionId}";
                 return await _restClient.MakeApiCall<List<LeagueEvents>>(endPoint, HttpMethod.Get);
             }
             catch (Exception ex)
             {
-                return new RestResponse<List<LeagueEvents>>(false, "Unable to process the request.", null);
+                return new RestResponse<List<LeagueEvents>>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
 
@@ -105,7 +102,7 @@ namespace LansaNia.Core.Services.Implementations
             }
             catch (Exception exc)
             {
-                return new RestResponse<EventItemModel>(false, "Unable to process the request.", null);
+                return new RestResponse<EventItemModel>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
 
@@ -113,13 +110,12 @@ namespace LansaNia.Core.Services.Implementations
         {
             try
             {
-                var baseUrl = RestConstants.BASE_URL_ENVIRONMENT;
-                var endPoint = $"{baseUrl}/news?page={pageNumber}";
+                var endPoint = $"{RestConstants.BASE_URL_ENVIRONMENT}/news?page={pageNumber}";
                 return await _restClient.MakeApiCall<PagedResult<NewsListResponse>>(endPoint, HttpMethod.Get);
             }
             catch (Exception exc)
             {
-                return new RestResponse<PagedResult<NewsListResponse>>(false, "Unable to process the request.", null);
+                return new RestResponse<PagedResult<NewsListResponse>>(false, RestConstants.REQUEST_FAILURE, null);
             }
         }
     }

@@ -42,8 +42,7 @@ namespace LansaNia.Core.ViewModels.Matches
                 Event = result.Result;
                 // Facts and predictions subscribe to this message to share the loaded event
                 // instead of fetching it again.
-                EventDetailsMessage eventDetails = new EventDetailsMessage(this, Event);
-                _messenger.Publish(eventDetails);
+                _messenger.Publish(new EventDetailsMessage(this, Event));
             }
         }
 

@@ -39,7 +39,6 @@ namespace LansaNia.Droid.Fragments.Combos
             Analytics.TrackEvent("Open Combo List");
 
             viewPager = view.FindViewById<ViewPager>(Resource.Id.viewpager);
-            var today = DateTime.Now;
             if (viewPager != null)
             {
                 var bundle0 = CreateBundle(0);

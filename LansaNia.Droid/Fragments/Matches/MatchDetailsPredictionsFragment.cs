@@ -85,7 +85,7 @@ namespace LansaNia.Droid.Fragments.Matches
             // Dividing by 100 and multiplying back leaves the number unchanged apart from
             // truncation: 47.8 becomes progress 47. The input is assumed to be a percentage from 0
             // to 100.
-            double progress_percentage = (double)probability/ 100;
+            double progress_percentage = probability/ 100;
             int progress = (int)(progress_percentage * 100);
             var pbAnimation = new ProgressBarAnimation(pieChart, 0, progress);
             // Each chart animates from 0 to its value over one second, every time the interaction

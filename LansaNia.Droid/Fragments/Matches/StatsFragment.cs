@@ -114,8 +114,8 @@ namespace LansaNia.Droid.Fragments.Matches
 
             foreach (var entry in result)
             {
-                correctResult.Add(new BarEntry(correctResult.Count, (float)entry.Correct));
-                incorrectResult.Add(new BarEntry(incorrectResult.Count, (float)entry.Incorrect));
+                correctResult.Add(new BarEntry(correctResult.Count, entry.Correct));
+                incorrectResult.Add(new BarEntry(incorrectResult.Count, entry.Incorrect));
             }
             var set1 = new BarDataSet(correctResult, "WON") ;
             set1.Color = System.Drawing.Color.Green.ToArgb();
