@@ -7,7 +7,7 @@ namespace LansaNia.Core.ViewModels.Main
     {
         private readonly IMvxNavigationService _navigationService;
         /// <summary>
-        /// Recycler is never set in the shown code, so bindings read null.
+        /// Recycler is never set, so bindings read null.
         /// </summary>
         public RecyclerViewModel Recycler { get; private set; }
 

@@ -75,7 +75,7 @@ namespace LansaNia.Core.ViewModels.Main
                 // DateTime.Parse uses the current culture, so the date text must be in a format
                 // that culture accepts, or it throws.
                 var dateParse = DateTime.Parse(date);
-                // Only page 1 is requested, so each date shows at most the first page of matches.
+                // Sport 1 is asked for, as on the day tabs.
                 var result = await _eventsService.GetEventsAsync(1, dateParse);
                 if (result.Success)
                 {

@@ -63,7 +63,7 @@ namespace LansaNia.Droid.Fragments.Matches
             if (viewPager != null)
 			{
 				// Each page gets its own bundle holding the same event serialized as JSON under
-				// "ev". The page view models read it from there.
+				// "ev"; the page view models take the event from MatchDetailsViewModel's message.
 				var predictionsBundle = CreateBundle(ViewModel.Event);
 				var factsBundle = CreateBundle(ViewModel.Event);
 
